@@ -77,8 +77,14 @@ public class Settings
         serializer = new System.Xml.Serialization.XmlSerializer(typeof(Settings));
         // FileMode.Create overwrites an existing file with the same name.
         f = new System.IO.FileStream(filepath, System.IO.FileMode.Create);
-        serializer.Serialize(f, this);
-        f.Close();
+        try
+        {
+            serializer.Serialize(f, this);
+        }
+        finally
+        {
+            f.Close();
+        }
 
         return true;
     }
