@@ -72,7 +72,6 @@ public class Settings
     {
         System.IO.FileStream f = null;
         System.Xml.Serialization.XmlSerializer serializer = null;
-        f = null;
 
         serializer = new System.Xml.Serialization.XmlSerializer(typeof(Settings));
         // FileMode.Create overwrites an existing file with the same name.
@@ -94,8 +93,6 @@ public class Settings
         System.IO.FileStream f = null;
         Settings p = null; //Param
         System.Xml.Serialization.XmlSerializer serializer = null;
-        f = null;
-        p = null;
 
         serializer = new System.Xml.Serialization.XmlSerializer(typeof(Settings));
 
