@@ -70,12 +70,9 @@ public class Settings
 
     public bool SaveAsXml(string filepath)
     {
-        System.IO.FileStream f = null;
-        System.Xml.Serialization.XmlSerializer serializer = null;
-
-        serializer = new System.Xml.Serialization.XmlSerializer(typeof(Settings));
+        System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(Settings));
         // FileMode.Create overwrites an existing file with the same name.
-        f = new System.IO.FileStream(filepath, System.IO.FileMode.Create);
+        System.IO.FileStream f = new System.IO.FileStream(filepath, System.IO.FileMode.Create);
         try
         {
             serializer.Serialize(f, this);
@@ -92,9 +89,7 @@ public class Settings
     {
         System.IO.FileStream f = null;
         Settings p = null; //Param
-        System.Xml.Serialization.XmlSerializer serializer = null;
-
-        serializer = new System.Xml.Serialization.XmlSerializer(typeof(Settings));
+        System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(Settings));
 
         try //読み込むファイルが無いとき
         {
