@@ -88,7 +88,6 @@ public class Settings
     public bool LoadXml(string filepath)
     {
         System.IO.FileStream f = null;
-        Settings p = null; //Param
         System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(Settings));
 
         try //読み込むファイルが無いとき
@@ -116,8 +115,7 @@ public class Settings
             f.Close();
             System.Windows.Forms.MessageBox.Show("設定ファイルを読み込めませんでした．初期設定のまま起動します", "設定ファイル読込不可", System.Windows.Forms.MessageBoxButtons.OK);
 
-            p = new Settings();
-            this.CopyParam(p);
+            this.CopyParam(new Settings());
 
             return true;
         }
